@@ -1,0 +1,13 @@
+using System.Security;
+
+namespace SevenZip.CommandLineParser
+{
+  public enum SwitchType
+  {
+    Simple,
+    PostMinus,
+    LimitedPostString,
+    UnLimitedPostString,
+    PostChar
+  }
+}
