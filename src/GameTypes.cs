@@ -96,13 +96,6 @@ public interface InputDataCallback
     void inputDone(InputData aInputData);
 }
 
-public enum MusicTypes
-{
-    None = 0,
-    MainScreenMusic,
-    OtherMusic
-}
-
 public enum RenderLayer
 {
     Layer0 = 0,

@@ -7,3 +7,11 @@ public class LeaderboardInfo
     public List<LeaderboardTop> mNeighbours;
     public string mMyPercent;
 }
+
+public class LeaderboardTop
+{
+    public string mUID;
+    public string mName;
+    public int mTime;
+    public int mPlace;
+}

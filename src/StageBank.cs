@@ -155,8 +155,7 @@ public class StageBank
             Debug.LogError("AddStageFile Error, empty file: " + aFileName);
             return false;   // nincs str    
         }
-        AddStage(aFileName, lActStage);
-        return true;
+        return AddStage(aFileName, lActStage);
 	}
 	
 	public static bool AddStage(string aName, string aStageString)

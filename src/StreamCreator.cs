@@ -16,12 +16,33 @@ public class StreamCreator
 
     public static void OpenCreatorStream(StageCreator aCreator)
     {
+        CheckInstance();
+        CloseCreatorStream();
+        mInstance.mWriter = new StreamWriter(aCreator.mFileName + ".txt");
+        mInstance.mSeed = 0x7CAFEC3C;
+        AddGeneralData(aCreator);
     }
 	
 	// can (not must) call 
 	public static void CloseCreatorStream()
 	{
+        if (IsStreamOpen())
+        {
+            mInstance.mWriter.Write(mInstance.mSeed + "\n");
+            mInstance.mWriter.Close();
+            mInstance.mWriter = null;
+        }
 	}
+
+    // One row, its CRC run on the way StageBank.CheckCRC reads it
+    static void AddRow(string aRow)
+    {
+        if (IsStreamOpen())
+        {
+            mInstance.mWriter.Write(aRow + "\n");
+            mInstance.mSeed = CRC.GetCRC(mInstance.mSeed, aRow.ToCharArray(), 0, aRow.Length);
+        }
+    }
 	
 	static bool IsStreamOpen()
 	{
@@ -40,24 +61,38 @@ public class StreamCreator
 
     static void AddGeneralData(StageCreator aCreator)
     {
+        AddRow("Name," + ReplaceComas(aCreator.mDispName));
+        AddRow("Hint," + ReplaceComas(aCreator.mHint));
+        AddRow("Difficulty," + aCreator.mDifficulty);
     }
 
     public static void AddFinalButton(ushort aId, ExecuteLayer aExecuteLayer, RenderLayer aRenderLayer, VectF aPos)
     {
+        AddRow("FinalButton," + aId + "," + (int)aExecuteLayer + "," + (int)aRenderLayer + "," + aPos.mX + "," + aPos.mY);
     }
 
     public static void AddStageTimer(ushort aId, ExecuteLayer aExecuteLayer, RenderLayer aRenderLayer)
     {
+        AddRow("StageTimer," + aId + "," + (int)aExecuteLayer + "," + (int)aRenderLayer);
     }
     public static void AddStageCounter(ushort aId, ExecuteLayer aExecuteLayer, RenderLayer aRenderLayer)
     {
+        AddRow("StageCounter," + aId + "," + (int)aExecuteLayer + "," + (int)aRenderLayer);
     }
 
     public static void AddRuleTableL(int aNum, int[] aTable)
     {
+        AddRow("RouteTable," + aNum);
+        for (int i = 0; i < aNum; i++)
+        {
+            AddRow(string.Join(",", new System.ArraySegment<int>(aTable, i * 6, 6)));
+        }
     }
 
     public static void AddBlade(int aUnicId, BladeType aType, BladeDesc aDesc)
     {
+        AddRow("Blade," + aUnicId + "," + (int)aType + "," + aDesc.mScale + "," + aDesc.mPos0.mX + "," + aDesc.mPos0.mY + "," + aDesc.mPos1.mX + "," + aDesc.mPos1.mY
+            + "," + aDesc.mRot0 + "," + aDesc.mRot1 + "," + (int)aDesc.mLayer + "," + aDesc.mLockTime + "," + aDesc.mMoveBackTime + "," + (aDesc.mFlip ? 1 : 0)
+            + "," + (aDesc.mSilent ? 1 : 0) + "," + (aDesc.mAuto ? 1 : 0) + "," + aDesc.mJustRot + "," + (aDesc.mUntouchable ? 1 : 0) + "," + aDesc.mLocked);
     }
 }

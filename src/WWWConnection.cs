@@ -6,7 +6,7 @@ using System.Text;
 
 public class WWWConnection : MonoBehaviour
 {
-    private static readonly string mURL = "http://203.0.113.10/";
+    public static readonly string mURL = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://203.0.113.10/";
 
     private static readonly string[] mIntervals = {
         "day",

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the example's scene 0 anew, its PlayerPrefs and replays in a folder of its own
+public abstract class SceneTest
+{
+    protected readonly StringWriter mErrors = new StringWriter();
+
+    protected SceneTest()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests", Guid.NewGuid().ToString("N"));
+        Input.mTouches.Clear();
+        MaskHide.inProgress = false;
+        Console.SetError(mErrors);
+        SceneManager.mBuildScene = Scene.Build;
+        SceneManager.LoadScene(0);
+        Program.Frame();
+        Program.Frame();
+    }
+
+    protected static void Run(params string[] aCommands)
+    {
+        foreach (string lCommand in aCommands)
+        {
+            Program.Run(lCommand);
+        }
+    }
+}
