@@ -187,7 +187,7 @@ public static class Scene
         MakeButton("Next", lRestart.transform, () => lMainUI.StartGame("NEXT"));
         MakeButton("ReplayLast", lRestart.transform, () => lMainUI.StartGame("*Playback"));
         lMainUI.closeRestartCanvas = MakeButton("MainMenuButton", lRestart.transform, lMainUI.BackToMainMenu);
-        lMainUI.showLeaderboard = Make("ShowLeaderboard", lRestart.transform, false);
+        lMainUI.showLeaderboard = Make("ShowLeaderboard", lMainUI.canvasGame.transform, false);
         MakeText("LeaderboardText", MakeButton("LeaderboardButton", lMainUI.showLeaderboard.transform).transform);
 
         // The info window
