@@ -10,8 +10,10 @@ public static class Program
 {
     public const float mFrame = 1f / 60;
 
-    public static void Main()
+    // --debug: not a release build (the FPS counter shows)
+    public static void Main(string[] aArgs)
     {
+        MainUI.mIsReleaseVersion = !aArgs.Contains("--debug");
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         SceneManager.mBuildScene = Scene.Build;
         Scene.Build(0);

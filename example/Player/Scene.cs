@@ -81,7 +81,7 @@ public static class Scene
         RectTransform lCanvasRect = lCanvas.GetComponent<RectTransform>();
         lCanvasRect.sizeDelta = new Vector2(Screen.width, Screen.height);
         lCanvas.AddComponent<AudioSource>();
-        lCanvas.AddComponent<Animator>();
+        lCanvas.AddComponent<Animator>().mEvents.Add(("Paid", 0.5f, "playGlassFsx"));
         lCanvas.AddComponent<IdleScreenTrigger>();
         MainUI lMainUI = lCanvas.AddComponent<MainUI>();
         lMainUI.GameCamera = lGameCamera;
@@ -113,7 +113,8 @@ public static class Scene
         Button lQuit = MakeButton("Quit", lMainMenu.transform, Application.Quit);
         lQuit.gameObject.AddComponent<Image>();
         lQuit.gameObject.AddComponent<QuitButtonBlue>().sprites = lMainUI.quitSprites;
-        lMainUI.shopSyringe = Make("ShopSyringe", lMainMenu.transform).AddComponent<Image>();
+        Button lShop = MakeButton("ShopSyringe", lMainMenu.transform, () => lMainUI.shopSyringeMerge(lGame.mGameSave.IsSkinEnabled(0)));
+        lMainUI.shopSyringe = lShop.gameObject.AddComponent<Image>();
 
         for (int i = 0; i < mPacks.Length; i++)
         {
@@ -131,6 +132,7 @@ public static class Scene
         lLevelListOut.replayImages = Sprites("NoReplay", "Replay", "ReplayBlue");
         MakeButton("NewGame", lLevelList.transform, () => lMainUI.StartGame("NEWGAME"));
         MakeButton("Continue", lLevelList.transform, () => lMainUI.StartGame("CONTINUE"));
+        MakeButton("LastLevel", lLevelList.transform, () => lMainUI.StartGame("LastLevel"));
         FitBetweenUI lFit = lLevelListOut.levelParent.AddComponent<FitBetweenUI>();
         lFit.canvasRect = lCanvasRect;
         lFit.maxHeight = 1400;
@@ -178,6 +180,7 @@ public static class Scene
         GameObject lReplayUI = Make("ReplayUI", lPrefabs);
         lReplayUI.AddComponent<Animation>();
         lReplayUI.AddComponent<ReplayUIBlueText>();
+        MakeButton("ExitReplay", lReplayUI.transform, lMainUI.BackToMainMenu);
         lMainUI.replayUI = lReplayUI;
 
         GameObject lRestart = Make("RestartCanvas", lCanvas.transform, false);
@@ -186,7 +189,7 @@ public static class Scene
         lMainUI.textRestartLevel = MakeText("RestartText", MakeButton("Restart", lRestart.transform, () => lMainUI.StartGame("")).transform);
         MakeButton("Next", lRestart.transform, () => lMainUI.StartGame("NEXT"));
         MakeButton("ReplayLast", lRestart.transform, () => lMainUI.StartGame("*Playback"));
-        lMainUI.closeRestartCanvas = MakeButton("MainMenuButton", lRestart.transform, lMainUI.BackToMainMenu);
+        lMainUI.closeRestartCanvas = MakeButton("MainMenuButton", lRestart.transform, lMainUI.BackToMainMenuDelay, lMainUI.StartMainMenuMusic);
         lMainUI.showLeaderboard = Make("ShowLeaderboard", lMainUI.canvasGame.transform, false);
         MakeText("LeaderboardText", MakeButton("LeaderboardButton", lMainUI.showLeaderboard.transform).transform);
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -17,10 +18,21 @@ public abstract class SceneTest
         Input.mTouches.Clear();
         MaskHide.inProgress = false;
         Console.SetError(mErrors);
+        PlayerPrefs.SetInt("FirstTimePlaying", 1);
         SceneManager.mBuildScene = Scene.Build;
         SceneManager.LoadScene(0);
         Program.Frame();
         Program.Frame();
+    }
+
+    protected static GameObject Find(string aName, int aNth = 1)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == aName).Skip(aNth - 1).FirstOrDefault()?.gameObject;
+    }
+
+    protected static string Text(string aName, int aNth = 1)
+    {
+        return Find(aName, aNth).GetComponent<UnityEngine.UI.Text>().text;
     }
 
     protected static void Run(params string[] aCommands)
