@@ -93,7 +93,7 @@ public class Game : MonoBehaviour
         if (aSolved && lLive && (lBest == 0 || lTime < lBest))
         {
             PlayerPrefs.SetFloat("RTime" + mStage, lTime);
-            mGameRecorder.SaveReplay(mStage);
+            mWWWConnection.SendReplay(mGameRecorder.SaveReplay(mStage), mStage, ((int)(lTime * 1000)).ToString(), null);
         }
         if (StageFinished != null)
         {
@@ -123,5 +123,23 @@ public class Game : MonoBehaviour
     {
         mGameSave.SetActStage(mActualPackId, "");
         MainUI.SP.LastStageDone(IsPlayingChallenge());
+        if (IsPlayingChallenge() && !mGameRecorder.IsPlayBack())
+        {
+            PackCompletedData lData = new PackCompletedData();
+            lData.mPackId = mActualPackId;
+            lData.mTime = (int)(mGameSave.GetPlayedSec(mActualPackId) * 1000);
+            lData.mFingerCut = mGameSave.GetFingerLost(mActualPackId);
+            foreach (string lPack in new[] { "P1", "P2", "P3", "P4", "DC" })
+            {
+                lData.mAllFingerCut += mGameSave.GetFingerLost(lPack);
+            }
+            lData.mSerial = mActualPackId == "DC" ? mWWWConnection.mDailyChellenegeId : 0;
+            lData.mPlayerName = PlayerPrefs.GetString("nameOption");
+            lData.mUID = PackCompletedData.GetUID();
+            lData.mLanguage = Application.systemLanguage.ToString();
+            lData.mDeviceModel = SystemInfo.deviceModel;
+            lData.mSkin = mGameSave.IsSkinEnabled(0) ? 1 : 0;
+            mWWWConnection.SendPackCompleted(lData, MainUI.SP.LastStageDoneUploading);
+        }
     }
 }

@@ -111,6 +111,12 @@ public class GameRecorder
         return lStream.ToArray();
     }
 
+    // A downloaded replay becomes the run in memory
+    public void SetLastRun(byte[] aReplay)
+    {
+        mLastRun = Load(aReplay);
+    }
+
     static List<InputData> Load(byte[] aReplay)
     {
         List<InputData> lRun = new List<InputData>();

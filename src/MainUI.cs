@@ -57,7 +57,7 @@ public class MainUI : MonoBehaviour {
 	private bool lastLevel=false;
 	private AudioSource audio;
 	private bool mSwitchOn;
-	private string mLastStageForPlayback = "";
+	public string mLastStageForPlayback = "";
 
 	public void LastStageDone(bool Challenge)
 	{

@@ -26,6 +26,14 @@ public class WWWConnection : MonoBehaviour
     {
         mDailyChellenegeStages = new List<string>();
         mDailyChellenegeId = -1;
+        for (int i = 0; i < 5; i++)
+        {
+            string lKey = "NotSentHighScore" + i;
+            if (PlayerPrefs.GetString(lKey) != string.Empty)
+            {
+                SendUrl(PlayerPrefs.GetString(lKey), (aOk) => { if (aOk) PlayerPrefs.DeleteKey(lKey); });
+            }
+        }
     }
 
     // Update is called once per frame

@@ -122,6 +122,14 @@ public static class Scene
             MakeButton("Pack" + (i + 1), lPackSelect.transform, () => lMainUI.ChoosePack(lPackId), () => lPhysics.ShowUI(lLevelList));
         }
 
+        Button lDaily = MakeButton("DailyChallenge", lPackSelect.transform);
+        lDaily.gameObject.AddComponent<UIPhysicsButtons>();
+        DailyChallenge lDailyChallenge = lDaily.gameObject.AddComponent<DailyChallenge>();
+        lDailyChallenge.levelList = lLevelList;
+        lDaily.onClick.AddListener(lDailyChallenge.LoadDailyChallenge);
+        MaskHide lLeaderboard = MakeMenu("Leaderboard", lAllMenus.transform, 3, lMainMenu);
+        lLeaderboard.gameObject.AddComponent<LeaderboardScreen>().intervalTexts = new[] { "Day", "Week", "Month", "Year" }.Select(n => MakeText(n, lLeaderboard.transform)).ToArray();
+
         LevelListOut lLevelListOut = lLevelList.gameObject.AddComponent<LevelListOut>();
         lLevelListOut.levelScrollRect = lLevelList.gameObject.AddComponent<ScrollRect>();
         lLevelListOut.levelParent = Make("Levels", lLevelList.transform);
@@ -154,7 +162,12 @@ public static class Scene
         lRow.levelButton = MakeButton("LevelButton", lRow.transform);
         lRow.manageReplayButton = MakeButton("ManageReplays", lRow.transform);
         lRow.levelManagerPrefab = Make("ReplayManager", lPrefabs);
-        lRow.levelManagerPrefab.AddComponent<ReplayManager>();
+        ReplayManager lReplays = lRow.levelManagerPrefab.AddComponent<ReplayManager>();
+        lReplays.topTenList = Make("TopTen", lReplays.transform).transform;
+        lReplays.lastTenList = Make("LastTen", lReplays.transform).transform;
+        lReplays.rowTemplate = MakeButton("ReplayRow", lPrefabs);
+        lReplays.rowTemplate.gameObject.AddComponent<Text>();
+        MakeButton("CloseReplays", lReplays.transform, lReplays.Close);
         lLevelListOut.levelTemplate = lRow.gameObject;
 
         // The credits
@@ -191,7 +204,7 @@ public static class Scene
         MakeButton("ReplayLast", lRestart.transform, () => lMainUI.StartGame("*Playback"));
         lMainUI.closeRestartCanvas = MakeButton("MainMenuButton", lRestart.transform, lMainUI.BackToMainMenuDelay, lMainUI.StartMainMenuMusic);
         lMainUI.showLeaderboard = Make("ShowLeaderboard", lMainUI.canvasGame.transform, false);
-        MakeText("LeaderboardText", MakeButton("LeaderboardButton", lMainUI.showLeaderboard.transform).transform);
+        MakeText("LeaderboardText", MakeButton("LeaderboardButton", lMainUI.showLeaderboard.transform, lMainUI.BackToMainMenu, lMainUI.HideAllMainMenu, lLeaderboard.ShowInstant).transform);
 
         // The info window
         GameObject lInfo = Make("InfoWindow", lCanvas.transform);

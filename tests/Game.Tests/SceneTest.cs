@@ -10,7 +10,20 @@ using Xunit;
 // Each test starts the example's scene 0 anew, its PlayerPrefs and replays in a folder of its own
 public abstract class SceneTest
 {
+    protected static readonly GameServer mServer;
     protected readonly StringWriter mErrors = new StringWriter();
+
+    // The game server stand-in on a free loopback port, before the game reads GAME_SERVER_URL
+    static SceneTest()
+    {
+        System.Net.Sockets.TcpListener lFree = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        lFree.Start();
+        int lPort = ((System.Net.IPEndPoint)lFree.LocalEndpoint).Port;
+        lFree.Stop();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + lPort + "/");
+        mServer = new GameServer(lPort, Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "Levels"));
+        mServer.Start();
+    }
 
     protected SceneTest()
     {
