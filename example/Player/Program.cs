@@ -10,10 +10,12 @@ public static class Program
 {
     public const float mFrame = 1f / 60;
 
-    // --debug: not a release build (the FPS counter shows)
+    // --debug: not a release build (the FPS counter shows); GAME_SERVER_URL: else the stand-in's port 8080
     public static void Main(string[] aArgs)
     {
         MainUI.mIsReleaseVersion = !aArgs.Contains("--debug");
+        // The game server is the stand-in on this machine, never the address written in WWWConnection
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://127.0.0.1:8080/");
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         SceneManager.mBuildScene = Scene.Build;
         Scene.Build(0);
