@@ -61,9 +61,9 @@ namespace UnityEngine
         public static void LogException(Exception aException) => Console.Error.WriteLine("Exception: " + aException);
     }
 
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { LinuxPlayer, Android }
     public enum SystemLanguage { English }
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public static class SleepTimeout

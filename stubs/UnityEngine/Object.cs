@@ -17,7 +17,6 @@ namespace UnityEngine
         public static implicit operator bool(Object aObject) => aObject != null;
         public override bool Equals(object aOther) => aOther is Object lOther ? this == lOther : aOther == null && mDestroyed;
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T aOriginal) where T : Object => Instantiate(aOriginal, null, false);
         public static T Instantiate<T>(T aOriginal, Vector3 aPosition, Quaternion aRotation, Transform aParent) where T : Object => Instantiate(aOriginal, aParent, false);

@@ -20,7 +20,6 @@ namespace UnityEngine.Events
         List<UnityAction> mListeners = new List<UnityAction>();
 
         public void AddListener(UnityAction aCall) => mListeners.Add(aCall);
-        public void RemoveAllListeners() => mListeners.Clear();
 
         public void Invoke()
         {
@@ -91,7 +90,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Action<int> mBuildScene;
-        public static int mActiveScene;
         static int mPending = -1;
 
         public static void LoadScene(int aScene) => mPending = aScene;
@@ -102,13 +100,13 @@ namespace UnityEngine.SceneManagement
             {
                 return;
             }
-            mActiveScene = mPending;
+            int lScene = mPending;
             mPending = -1;
             foreach (GameObject lObject in GameObject.mAll.Where(o => o.transform.parent == null).ToArray())
             {
                 lObject.DestroyNow();
             }
-            mBuildScene?.Invoke(mActiveScene);
+            mBuildScene?.Invoke(lScene);
         }
     }
 }
