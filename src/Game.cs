@@ -37,10 +37,7 @@ public class Game : MonoBehaviour
         for (int i = 0; i < mLevelPacks.Length; i++)
         {
             string[] lStages = mLevelPacks[i].levels.Split('\n', System.StringSplitOptions.RemoveEmptyEntries | System.StringSplitOptions.TrimEntries);
-            foreach (string lStage in lStages)
-            {
-                StageBank.AddStage(lStage, File.ReadAllText(Path.Combine(lDir, lStage + ".txt")));
-            }
+            lStages = System.Array.FindAll(lStages, s => StageBank.AddStageFile(Path.Combine(lDir, s)));
             mPackMan.AddPack("P" + (i + 1), i < MainUI.mFreePackNames.Length ? MainUI.mFreePackNames[i] : MainUI.mInDevPackName, lStages);
         }
     }

@@ -69,7 +69,7 @@ public class GameRecorder
         }
         else
         {
-            mPlayBackRun = Load(File.ReadAllBytes(GetReplayPath(aStage)));
+            mPlayBackRun = mLastRun = Load(File.ReadAllBytes(GetReplayPath(aStage)));
         }
     }
 

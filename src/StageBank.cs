@@ -155,7 +155,7 @@ public class StageBank
             Debug.LogError("AddStageFile Error, empty file: " + aFileName);
             return false;   // nincs str    
         }
-        return AddStage(aFileName, lActStage);
+        return AddStage(Path.GetFileName(aFileName), lActStage);
 	}
 	
 	public static bool AddStage(string aName, string aStageString)
@@ -310,6 +310,7 @@ public class StageBank
 				}
 			}
 		}
+        lStageInfo.CheckIDs();
         mInstance.mStages.Add(aName, lStageInfo);
         return true;
 	}
@@ -370,6 +371,10 @@ public class StageBank
 	{
         string[] lActStageRows = aContent.Split("\n"[0]);
         int lValue = 0x7CAFEC3C;
+        if (lActStageRows.Length < 2)
+        {
+            return false;
+        }
 		
 		for (int lCnt = 0; lCnt < lActStageRows.Length - 2; lCnt++)
 		{

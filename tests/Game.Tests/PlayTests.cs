@@ -127,6 +127,19 @@ public class PlayTests : SceneTest
     }
 
     [Fact]
+    public void ReplayLastAfterAReplayFilePlaysThatReplayAgain()
+    {
+        Game.StartStage("P1_3");
+        Run("wait 3.1", "touch 1 540 500", "lift 1");
+        Game.StartStage("P1_1");
+        Run(mSolveFirstCut);
+        MainUI.SP.StartGame("*RecP1_3");
+        Run("wait 3.5", "click ReplayLast", "wait 3.5");
+        Assert.Equal("P1_3", MainUI.mLastStageName);
+        Assert.Equal(new[] { true, true, true, true }, mFinished);
+    }
+
+    [Fact]
     public void AChallengeCountsTimeAndFingersUntilItsLastStage()
     {
         Game.mActualPackId = "P2";
