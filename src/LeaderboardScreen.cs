@@ -6,15 +6,18 @@ public class LeaderboardScreen : MonoBehaviour
 {
     public Text[] intervalTexts;
 
+    // A pack's boards start at the week (WWWConnection's intervals), DC's at the day
+    int mFirst;
+
     void OnEnable()
     {
-        int lIntervals = Game.mActualPackId == "DC" ? 4 : 3;
+        mFirst = Game.mActualPackId == "DC" ? 0 : 1;
         for (int i = 0; i < intervalTexts.Length; i++)
         {
-            intervalTexts[i].text = i < lIntervals ? "Loading..." : string.Empty;
-            if (i < lIntervals)
+            intervalTexts[i].text = i >= mFirst ? "Loading..." : string.Empty;
+            if (i >= mFirst)
             {
-                Game.mGame.mWWWConnection.GetLeaderBoard(Game.mActualPackId, i, ShowLeaderBoard);
+                Game.mGame.mWWWConnection.GetLeaderBoard(Game.mActualPackId, i - mFirst, ShowLeaderBoard);
             }
         }
     }
@@ -23,7 +26,7 @@ public class LeaderboardScreen : MonoBehaviour
     {
         if (!aOk)
         {
-            intervalTexts[aInterval].text = "No Internet Connection!";
+            intervalTexts[aInterval + mFirst].text = "No Internet Connection!";
             return;
         }
         string lText = string.Empty;
@@ -36,6 +39,6 @@ public class LeaderboardScreen : MonoBehaviour
         {
             lText += lTop.mPlace + ". " + lTop.mName + " " + MyTools.FormatTime(lTop.mTime / 1000f, 30) + "\n";
         }
-        intervalTexts[aInterval].text = lText + aInfo.mMyPercent;
+        intervalTexts[aInterval + mFirst].text = lText + aInfo.mMyPercent;
     }
 }

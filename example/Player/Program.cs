@@ -70,7 +70,7 @@ public static class Program
         {
             Touch lTouch = Input.mTouches[i];
             lTouch.phase = TouchPhase.Stationary;
-            if (Input.mTouches[i].phase == TouchPhase.Ended)
+            if (Input.mTouches[i].phase == TouchPhase.Ended || lTouch.fingerId < 0)
             {
                 Input.mTouches.RemoveAt(i);
             }
@@ -95,7 +95,7 @@ public static class Program
         }
     }
 
-    // The Nth active button of that name, if it can be pressed
+    // The Nth active button of that name, if it can be pressed; the press is a touch for that frame (finger -1, at rest)
     static void Click(string aName, int aNth)
     {
         Button lButton = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.name == aName).Skip(aNth - 1).FirstOrDefault();
@@ -104,6 +104,7 @@ public static class Program
             Console.WriteLine("No button to click: " + aName);
             return;
         }
+        Input.mTouches.Add(new Touch { fingerId = -1, phase = TouchPhase.Stationary });
         lButton.onClick.Invoke();
     }
 
@@ -122,6 +123,7 @@ public static class Program
         lLine += lButton != null ? (lButton.interactable ? " (button)" : " (button, off)") : "";
         lLine += lAnimator != null ? " {" + lAnimator.mLastTrigger + string.Concat(lAnimator.mBools.Select(p => " " + p.Key + "=" + p.Value)) + "}" : "";
         lLine += lAnimation != null ? " {" + lAnimation.mLastPlayed + "}" : "";
+        lLine += string.Concat(UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(s => s.gameObject == lObject && s.isPlaying).Select(s => " <" + s.clip?.name + " " + s.volume + ">"));
         lLine += aTransform.position.x != 0 || aTransform.position.y != 0 ? " at (" + aTransform.position.x + ", " + aTransform.position.y + ")" : "";
         Console.WriteLine(lLine);
         for (int i = 0; i < aTransform.childCount; i++)

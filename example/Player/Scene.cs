@@ -68,7 +68,7 @@ public static class Scene
         lSound.AddComponent<AudioSource>();
         string[] lClips = { "MusicMain", "Music", "Glass", "Cut", "Button", "Blade", "LevelLoad" };
         lSound.AddComponent<Sfx>().clips = lClips.Concat(mPacks.SelectMany(p => p).Select(s => "Hint" + s)).Select(n => new AudioClip(n)).ToArray();
-        lSound.AddComponent<HintSounds>();
+        HintSounds lHintSounds = lSound.AddComponent<HintSounds>();
 
         GameObject lAnimatics = Make("Animatics");
         lAnimatics.AddComponent<Animatics>().intro = Make("Intro", lAnimatics.transform, false);
@@ -197,10 +197,10 @@ public static class Scene
         lMainUI.replayUI = lReplayUI;
 
         GameObject lRestart = Make("RestartCanvas", lCanvas.transform, false);
-        lRestart.AddComponent<Animator>();
+        Animator lRestartAnimator = lRestart.AddComponent<Animator>();
         lMainUI.canvasRestartLevel = lRestart;
         lMainUI.textRestartLevel = MakeText("RestartText", MakeButton("Restart", lRestart.transform, () => lMainUI.StartGame("")).transform);
-        MakeButton("Next", lRestart.transform, () => lMainUI.StartGame("NEXT"));
+        lRestartAnimator.mBoolObjects["NextButton"] = MakeButton("Next", lRestart.transform, () => lMainUI.StartGame("NEXT")).gameObject;
         MakeButton("ReplayLast", lRestart.transform, () => lMainUI.StartGame("*Playback"));
         lMainUI.closeRestartCanvas = MakeButton("MainMenuButton", lRestart.transform, lMainUI.BackToMainMenuDelay, lMainUI.StartMainMenuMusic);
         lMainUI.showLeaderboard = Make("ShowLeaderboard", lMainUI.canvasGame.transform, false);
@@ -213,7 +213,7 @@ public static class Scene
         lInfoWindow.infoCanvas = Make("InfoCanvas", lInfo.transform, false);
         lInfoWindow.title = MakeText("InfoTitle", lInfoWindow.infoCanvas.transform);
         lInfoWindow.description = MakeText("InfoDescription", lInfoWindow.infoCanvas.transform);
-        lInfoWindow.oneButton = MakeButton("InfoOk", lInfoWindow.infoCanvas.transform, lInfoWindow.DeActivateInfoWindow).gameObject;
+        lInfoWindow.oneButton = MakeButton("InfoOk", lInfoWindow.infoCanvas.transform, lInfoWindow.DeActivateInfoWindow, lHintSounds.StopAllSounds).gameObject;
         lInfoWindow.twoButton = Make("InfoTwoButtons", lInfoWindow.infoCanvas.transform);
         lInfoWindow.twoButtonTrigger = MakeButton("InfoYes", lInfoWindow.twoButton.transform, lInfoWindow.DeActivateInfoWindow);
         MakeButton("InfoNo", lInfoWindow.twoButton.transform, lInfoWindow.DeActivateInfoWindow);

@@ -216,11 +216,12 @@ namespace UnityEngine
         public bool Play(string aClip) { mLastPlayed = aClip; return true; }
     }
 
-    // Keeps the last trigger and the bools; plays the events the scene gives it (trigger null: on entry).
+    // Keeps the last trigger and the bools (a bool the scene binds to an object shows or hides it); plays the events the scene gives it (trigger null: on entry).
     public class Animator : MonoBehaviour
     {
         public string mLastTrigger;
         public Dictionary<string, bool> mBools = new Dictionary<string, bool>();
+        public Dictionary<string, GameObject> mBoolObjects = new Dictionary<string, GameObject>();
         public List<(string aTrigger, float aDelay, string aMethod)> mEvents = new List<(string, float, string)>();
 
         internal override Component Copy()
@@ -238,7 +239,15 @@ namespace UnityEngine
             Play(aTrigger);
         }
 
-        public void SetBool(string aName, bool aValue) => mBools[aName] = aValue;
+        public void SetBool(string aName, bool aValue)
+        {
+            mBools[aName] = aValue;
+            if (mBoolObjects.TryGetValue(aName, out GameObject lObject))
+            {
+                lObject.SetActive(aValue);
+            }
+        }
+
         public bool GetBool(string aName) => mBools.TryGetValue(aName, out bool lValue) && lValue;
 
         void Play(string aTrigger)

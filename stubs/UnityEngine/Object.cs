@@ -192,8 +192,10 @@ namespace UnityEngine
             return lCopy;
         }
 
+        // As Unity does, the whole hierarchy is disabled (OnDisable) before anything in it is destroyed
         internal override void DestroyNow()
         {
+            SetActive(false);
             foreach (Transform lChild in transform.mChildren.ToArray())
             {
                 lChild.gameObject.DestroyNow();

@@ -56,6 +56,16 @@ public class ExtrasTests : SceneTest
     }
 
     [Fact]
+    public void ButtonPressesAreTouchesAndTheIdleScreenComesFromTheLevelList()
+    {
+        Run("wait 60", "click Play", "wait 30", "click Pack1", "wait 30", "click LevelButton 1", "wait 30");
+        Assert.NotNull(Find("GameCanvas"));
+        Run("key Escape", "click MainMenuButton", "wait 121");
+        Assert.Null(Find("Game"));
+        Assert.DoesNotContain("Exception", mErrors.ToString());
+    }
+
+    [Fact]
     public void TheBuyButtonIsHiddenAndOpensTheMarket()
     {
         Assert.Null(Find("BuyFullVersion"));

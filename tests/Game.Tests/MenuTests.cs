@@ -40,8 +40,15 @@ public class MenuTests : SceneTest
         Run("click Description 2");
         Assert.Equal("One, Two", Text("InfoTitle"));
         Assert.Equal("Both knives to their ends, and the button wakes up.", Text("InfoDescription"));
-        Assert.True(Music("HintP1_2").isPlaying);
-        Run("click InfoOk", "key Escape", "wait 0.2");
+        System.IO.StringWriter lShown = new System.IO.StringWriter();
+        System.IO.TextWriter lOut = System.Console.Out;
+        System.Console.SetOut(lShown);
+        Run("show");
+        System.Console.SetOut(lOut);
+        Assert.Matches(@"\nSound <MusicMain [0-9.]+> <HintP1_2 1>\n", lShown.ToString());
+        Run("click InfoOk");
+        Assert.Null(Music("HintP1_2"));
+        Run("key Escape", "wait 0.2");
         Assert.True(lRows.All(r => r == null));
         Run("click Pack4", "wait 0.2");
         Assert.False(Object.FindObjectsOfType<LevelButton>()[0].description.gameObject.activeSelf);
@@ -77,6 +84,7 @@ public class MenuTests : SceneTest
         Run("click Play", "wait 0.2", "click Pack1", "wait 0.2", "click NewGame", "wait 0.2", "touch 1 540 500", "move 1 900 500", "lift 1", "touch 2 540 500", "lift 2");
         Assert.Equal("NEXT LEVEL", Text("RestartText"));
         Assert.False(Find("RestartCanvas").GetComponent<Animator>().GetBool("NextButton"));
+        Assert.Null(Find("Next"));
         Run("click MainMenuButton", "wait 0.5", "click NewGame", "wait 0.2");
         Assert.Equal("Start New Challenge", Text("InfoTitle"));
         Run("click InfoNo", "click Continue", "wait 0.2");

@@ -35,9 +35,9 @@ public class OnlineTests : SceneTest
         Run(mPlayP2Challenge);
         Assert.Equal("Score Uploaded\nTo Leaderboard", Text("LeaderboardText"));
         Run("click LeaderboardButton", "wait 0.1");
-        Assert.Equal("", Text("Year"));
+        Assert.Equal("", Text("Day"));
         Assert.Contains(". " + PlayerPrefs.GetString("nameOption") + " ", Text("Week").Split("...")[1]);
-        Assert.EndsWith("%", Text("Month"));
+        Assert.EndsWith("%", Text("Year"));
     }
 
     [Fact]
