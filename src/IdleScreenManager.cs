@@ -16,7 +16,10 @@ public class IdleScreenManager : MonoBehaviour {
 
     void OnApplicationPause(bool aPause)
     {
-        LoadGame();
+        if (aPause)
+        {
+            LoadGame();
+        }
     }
 
 }

@@ -13,6 +13,7 @@ public class InfoWindow : MonoBehaviour {
     public Button twoButtonTrigger;
 
     Animator anim;
+    UnityAction twoButtonCall;
 
 	// Use this for initialization
 	void Start () {
@@ -27,6 +28,8 @@ public class InfoWindow : MonoBehaviour {
         oneButton.SetActive(!useTwoButtons);
         if (useTwoButtons)
         {
+            twoButtonTrigger.onClick.RemoveListener(twoButtonCall);
+            twoButtonCall = call;
             twoButtonTrigger.onClick.AddListener(call);
         }
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.IO;
 using System.Collections;
+using System.Globalization;
 
 public class StageCounterData
 {
@@ -230,7 +231,7 @@ public class StageBank
                                 (ushort)int.Parse(lActStageRow[1]),
                                 (ExecuteLayer)int.Parse(lActStageRow[2]),
                                 (RenderLayer)int.Parse(lActStageRow[3]),
-                                new VectF(float.Parse(lActStageRow[4]), float.Parse(lActStageRow[5]))));
+                                new VectF(float.Parse(lActStageRow[4], CultureInfo.InvariantCulture), float.Parse(lActStageRow[5], CultureInfo.InvariantCulture))));
 						}
 						else
 						{
@@ -275,24 +276,24 @@ public class StageBank
 						if (lActStageRow.Length == 19)
 						{
                             BladeDesc lBladeDesc = new BladeDesc();
-                            lBladeDesc.mScale = float.Parse(lActStageRow[3]);
+                            lBladeDesc.mScale = float.Parse(lActStageRow[3], CultureInfo.InvariantCulture);
                             lBladeDesc.mPos0 = new VectF(0, 0);
-                            lBladeDesc.mPos0.mX = float.Parse(lActStageRow[4]);
-                            lBladeDesc.mPos0.mY = float.Parse(lActStageRow[5]);
+                            lBladeDesc.mPos0.mX = float.Parse(lActStageRow[4], CultureInfo.InvariantCulture);
+                            lBladeDesc.mPos0.mY = float.Parse(lActStageRow[5], CultureInfo.InvariantCulture);
                             lBladeDesc.mPos1 = new VectF(0, 0);
-                            lBladeDesc.mPos1.mX = float.Parse(lActStageRow[6]);
-                            lBladeDesc.mPos1.mY = float.Parse(lActStageRow[7]);
-                            lBladeDesc.mRot0 = float.Parse(lActStageRow[8]);
-                            lBladeDesc.mRot1 = float.Parse(lActStageRow[9]);
+                            lBladeDesc.mPos1.mX = float.Parse(lActStageRow[6], CultureInfo.InvariantCulture);
+                            lBladeDesc.mPos1.mY = float.Parse(lActStageRow[7], CultureInfo.InvariantCulture);
+                            lBladeDesc.mRot0 = float.Parse(lActStageRow[8], CultureInfo.InvariantCulture);
+                            lBladeDesc.mRot1 = float.Parse(lActStageRow[9], CultureInfo.InvariantCulture);
                             lBladeDesc.mLayer = (RenderLayer)int.Parse(lActStageRow[10]);
-                            lBladeDesc.mLockTime = float.Parse(lActStageRow[11]);
-                            lBladeDesc.mMoveBackTime = float.Parse(lActStageRow[12]);
+                            lBladeDesc.mLockTime = float.Parse(lActStageRow[11], CultureInfo.InvariantCulture);
+                            lBladeDesc.mMoveBackTime = float.Parse(lActStageRow[12], CultureInfo.InvariantCulture);
                             lBladeDesc.mFlip = int.Parse(lActStageRow[13]) > 0 ? true : false;
                             lBladeDesc.mSilent = int.Parse(lActStageRow[14]) > 0 ? true : false;
                             lBladeDesc.mAuto = int.Parse(lActStageRow[15]) > 0 ? true : false;
-                            lBladeDesc.mJustRot = float.Parse(lActStageRow[16]);
+                            lBladeDesc.mJustRot = float.Parse(lActStageRow[16], CultureInfo.InvariantCulture);
                             lBladeDesc.mUntouchable = int.Parse(lActStageRow[17]) > 0 ? true : false;
-                            lBladeDesc.mLocked = float.Parse(lActStageRow[18]);
+                            lBladeDesc.mLocked = float.Parse(lActStageRow[18], CultureInfo.InvariantCulture);
 
                             lStageInfo.mBladeData.Add(new BladeData(
                                 (ushort)int.Parse(lActStageRow[1]),

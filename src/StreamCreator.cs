@@ -1,6 +1,7 @@
 // StreamCreator (can be used) for create Level files
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 
 public class StreamCreator
 {
@@ -68,7 +69,7 @@ public class StreamCreator
 
     public static void AddFinalButton(ushort aId, ExecuteLayer aExecuteLayer, RenderLayer aRenderLayer, VectF aPos)
     {
-        AddRow("FinalButton," + aId + "," + (int)aExecuteLayer + "," + (int)aRenderLayer + "," + aPos.mX + "," + aPos.mY);
+        AddRow("FinalButton," + aId + "," + (int)aExecuteLayer + "," + (int)aRenderLayer + "," + aPos.mX.ToString(CultureInfo.InvariantCulture) + "," + aPos.mY.ToString(CultureInfo.InvariantCulture));
     }
 
     public static void AddStageTimer(ushort aId, ExecuteLayer aExecuteLayer, RenderLayer aRenderLayer)
@@ -91,8 +92,8 @@ public class StreamCreator
 
     public static void AddBlade(int aUnicId, BladeType aType, BladeDesc aDesc)
     {
-        AddRow("Blade," + aUnicId + "," + (int)aType + "," + aDesc.mScale + "," + aDesc.mPos0.mX + "," + aDesc.mPos0.mY + "," + aDesc.mPos1.mX + "," + aDesc.mPos1.mY
-            + "," + aDesc.mRot0 + "," + aDesc.mRot1 + "," + (int)aDesc.mLayer + "," + aDesc.mLockTime + "," + aDesc.mMoveBackTime + "," + (aDesc.mFlip ? 1 : 0)
-            + "," + (aDesc.mSilent ? 1 : 0) + "," + (aDesc.mAuto ? 1 : 0) + "," + aDesc.mJustRot + "," + (aDesc.mUntouchable ? 1 : 0) + "," + aDesc.mLocked);
+        AddRow("Blade," + aUnicId + "," + (int)aType + "," + aDesc.mScale.ToString(CultureInfo.InvariantCulture) + "," + aDesc.mPos0.mX.ToString(CultureInfo.InvariantCulture) + "," + aDesc.mPos0.mY.ToString(CultureInfo.InvariantCulture) + "," + aDesc.mPos1.mX.ToString(CultureInfo.InvariantCulture) + "," + aDesc.mPos1.mY.ToString(CultureInfo.InvariantCulture)
+            + "," + aDesc.mRot0.ToString(CultureInfo.InvariantCulture) + "," + aDesc.mRot1.ToString(CultureInfo.InvariantCulture) + "," + (int)aDesc.mLayer + "," + aDesc.mLockTime.ToString(CultureInfo.InvariantCulture) + "," + aDesc.mMoveBackTime.ToString(CultureInfo.InvariantCulture) + "," + (aDesc.mFlip ? 1 : 0)
+            + "," + (aDesc.mSilent ? 1 : 0) + "," + (aDesc.mAuto ? 1 : 0) + "," + aDesc.mJustRot.ToString(CultureInfo.InvariantCulture) + "," + (aDesc.mUntouchable ? 1 : 0) + "," + aDesc.mLocked.ToString(CultureInfo.InvariantCulture));
     }
 }

@@ -21,6 +21,8 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction aCall) => mListeners.Add(aCall);
 
+        public void RemoveListener(UnityAction aCall) => mListeners.Remove(aCall);
+
         public void Invoke()
         {
             foreach (UnityAction lCall in mListeners.ToArray())

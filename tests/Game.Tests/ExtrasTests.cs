@@ -51,7 +51,9 @@ public class ExtrasTests : SceneTest
         Assert.Equal(15, Application.targetFrameRate);
         Run("click IdleScreenButton", "wait 0.1");
         Assert.NotNull(Find("MainMenu"));
-        Run("wait 121", "pause", "wait 0.1");
+        Run("wait 121", "resume", "wait 0.1");
+        Assert.Null(Find("Game"));
+        Run("pause", "wait 0.1");
         Assert.NotNull(Find("MainMenu"));
     }
 

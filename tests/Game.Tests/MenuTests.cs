@@ -79,6 +79,18 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void AnInfoDialogsYesRunsOnlyItsOwnCall()
+    {
+        string lCalls = "";
+        InfoWindow.SP.InfoWriteOutTitle("First", () => lCalls += "1");
+        Run("click InfoNo");
+        InfoWindow.SP.InfoWriteOutTitle("Second", () => lCalls += "2");
+        Run("click InfoYes");
+        Assert.Equal("2", lCalls);
+        Assert.False(InfoWindow.SP.infoCanvas.activeSelf);
+    }
+
+    [Fact]
     public void AChallengeGoesOnFromWhereItStoppedAndCompletesThePack()
     {
         Run("click Play", "wait 0.2", "click Pack1", "wait 0.2", "click NewGame", "wait 0.2", "touch 1 540 500", "move 1 900 500", "lift 1", "touch 2 540 500", "lift 2");
