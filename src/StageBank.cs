@@ -384,11 +384,11 @@ public class StageBank
             // \r\n problem
             if (lItemString[lItemString.Length - 1] < 32)
             {
-                lValue = lValue = CRC.GetCRC(lValue, lItemString, 0, lItemString.Length - 1);
+                lValue = CRC.GetCRC(lValue, lItemString, 0, lItemString.Length - 1);
             }
             else
             {
-                lValue = lValue = CRC.GetCRC(lValue, lItemString, 0, lItemString.Length);
+                lValue = CRC.GetCRC(lValue, lItemString, 0, lItemString.Length);
             }
 		}
 		int lLoadedCRC;
