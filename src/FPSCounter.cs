@@ -60,21 +60,21 @@ public class FPSCounter : MonoBehaviour
             m_FpsAccumulator = 0;
             m_FpsNextPeriod += fpsMeasurePeriod;
 
-            string abc = MainUI.mLastStageName;
-            if (abc != null)
+            string lStageName = MainUI.mLastStageName;
+            if (lStageName != null)
             {
                 string lDispNameStage, lHint;
                 int lDifficulty;
                 lDispNameStage = lHint = String.Empty;
                 lDifficulty = 0;
 
-                if (StageBank.GetStageInfo(abc, ref lDispNameStage, ref lHint, ref lDifficulty))
+                if (StageBank.GetStageInfo(lStageName, ref lDispNameStage, ref lHint, ref lDifficulty))
                 {
-                    abc = abc + "{" + lDispNameStage + "}";
+                    lStageName = lStageName + "{" + lDispNameStage + "}";
                 }
             }
 
-            m_Text.text = string.Format(display, abc, m_CurrentFps) + " V " + MainUI.mGameVersion;
+            m_Text.text = string.Format(display, lStageName, m_CurrentFps) + " V " + MainUI.mGameVersion;
         }
     }
 

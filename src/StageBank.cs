@@ -54,7 +54,7 @@ public class StageInfo
         mDispName = "UnInicialized";
         mDifficulty = 0;
         mHint = "UnInicialized";
-        mRouteTabLe = null;
+        mRouteTableL = null;
         mFinalButtonData = new System.Collections.Generic.List<FinalButtonData>();
         mStageTimerData = new System.Collections.Generic.List<StageTimerData>();
         mStageCounterData = new System.Collections.Generic.List<StageCounterData>();
@@ -117,7 +117,7 @@ public class StageInfo
     public string mDispName;
     public int mDifficulty;
     public string mHint;
-    public int[] mRouteTabLe;
+    public int[] mRouteTableL;
     public System.Collections.Generic.List<FinalButtonData> mFinalButtonData;
     public System.Collections.Generic.List<StageTimerData> mStageTimerData;
     public System.Collections.Generic.List<StageCounterData> mStageCounterData;
@@ -207,7 +207,7 @@ public class StageBank
                 lRTCntC++;
                 lRTCntL--;
                 if (lRTCntL <= 0) {
-                    lStageInfo.mRouteTabLe = lRouteTableL;
+                    lStageInfo.mRouteTableL = lRouteTableL;
                     lRTCntL = -1;
                 }
             }
@@ -327,9 +327,9 @@ public class StageBank
 		if (mStages.ContainsKey(aName))
 		{
             StageInfo lStageInfo = mStages[aName] as StageInfo;
-            if (lStageInfo.mRouteTabLe != null)
+            if (lStageInfo.mRouteTableL != null)
             {
-                RouteManager.mRouteManager.loadRuleTableL(lStageInfo.mRouteTabLe.Length / 6, lStageInfo.mRouteTabLe);
+                RouteManager.mRouteManager.loadRuleTableL(lStageInfo.mRouteTableL.Length / 6, lStageInfo.mRouteTableL);
             }
 
             for (int i = 0; i < lStageInfo.mFinalButtonData.Count; i++)

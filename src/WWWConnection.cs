@@ -55,7 +55,7 @@ public class WWWConnection : MonoBehaviour
     {
         mDailyChellenegeId = -1;
         mDailyChellenegeStages.Clear();
-        StartCoroutine(GetGetDailyChallenge(aCallback));
+        StartCoroutine(DoGetDailyChallenge(aCallback));
     }
 
 
@@ -70,7 +70,7 @@ public class WWWConnection : MonoBehaviour
         }
     }
 
-    private IEnumerator GetGetDailyChallenge(GetDailyChallengeCallback aGetDailyChallengeCallback)
+    private IEnumerator DoGetDailyChallenge(GetDailyChallengeCallback aGetDailyChallengeCallback)
     {
         WWW call = new WWW(mURL + "?type=GetDailyChallenge");
         yield return call;
@@ -83,7 +83,7 @@ public class WWWConnection : MonoBehaviour
             }
             else
             {
-                Debug.LogError("GetGetDailyChallenge Error!: " + call.error +
+                Debug.LogError("DoGetDailyChallenge Error!: " + call.error +
                                            "      Content: " + call.text);
                 if (aGetDailyChallengeCallback != null)
                     aGetDailyChallengeCallback(false);
