@@ -13,7 +13,7 @@ public class Credits : MonoBehaviour {
         {
             if (loadedCredits == null)
             {
-                loadedCredits = Instantiate(creditsPrefab, transform.parent, false) as GameObject;
+                loadedCredits = Instantiate(creditsPrefab, transform.parent, false);
                 loadedCredits.transform.SetSiblingIndex(loadedCredits.transform.GetSiblingIndex() - 2);
             }
             else

@@ -19,7 +19,7 @@ public class LevelButton : MonoBehaviour
 
     public void InstLevelManager()
     {
-        GameObject instLevelManager = Instantiate(levelManagerPrefab, transform.position, Quaternion.identity, transform) as GameObject;
+        GameObject instLevelManager = Instantiate(levelManagerPrefab, transform.position, Quaternion.identity, transform);
         ReplayManager repManager = instLevelManager.GetComponent<ReplayManager>();
         Game.mGame.mWWWConnection.GetReplayTopTen(this.levelName, false, repManager.TopTenLevel);
         Game.mGame.mWWWConnection.GetReplayTopTen(this.levelName, true, repManager.LastTenLevel);
@@ -49,7 +49,7 @@ public class LevelListOut : MonoBehaviour {
         string[] levels = Game.mGame.mPackMan.GetStages(Game.mActualPackId);
         for (int i = 0; i < levels.Length; i++) {
             int tmpInt = i;
-            GameObject tmpGB = Instantiate(levelTemplate,levelParent.transform,false) as GameObject;
+            GameObject tmpGB = Instantiate(levelTemplate,levelParent.transform,false);
             LevelButton tmpLB = tmpGB.GetComponent<LevelButton>();
             
             // Helyi valtozok letrehozasa

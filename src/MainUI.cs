@@ -27,12 +27,12 @@ public class MainUI : MonoBehaviour {
 	static public string 	mLastStageName="";
 	public static string 	mAnalyticsLastStageName="";
 
-	[HeaderAttribute("Levels: "),TextAreaAttribute(1, 3)]
+	[Header("Levels: "),TextArea(1, 3)]
 	public string maps;
 	[HideInInspector]
 	public string[] mapsArray;
 
-	[SpaceAttribute(15)]
+	[Space(15)]
 	public GameObject 	canvasMainMenu;
 	public GameObject 	canvasGame;
 	public GameObject 	canvasRestartLevel;
