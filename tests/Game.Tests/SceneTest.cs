@@ -28,6 +28,7 @@ public abstract class SceneTest
     protected SceneTest()
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "GameTests", Guid.NewGuid().ToString("N"));
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         Input.mTouches.Clear();
         MaskHide.inProgress = false;
         Console.SetError(mErrors);
